@@ -125,7 +125,7 @@ namespace TextureFontLib
                             {
                                 newLines.Add(ppos);
                                 height += LineSize;
-                                width = 0;
+                                width = ncr.Advance;
                             }
                             else
                             {

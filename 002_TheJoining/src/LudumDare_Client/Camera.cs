@@ -1,10 +1,6 @@
 using System;
 
-using Indigo.Core;
-using Indigo.Framework.Binding;
-using Indigo.Framework.Input;
 using Indigo.Framework.Xna;
-using LudumDare.Session;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Indigo.Framework.Measure;
 using Indigo.Framework.Random;
 using LibNoise.Xna.Generator;
 using LudumDare.WorldState.Interface;
@@ -61,7 +60,7 @@ namespace LudumDare.Client.Generator {
 									foreach (var door in building.Doors) {
 										// This is a door
 										if (door.X == tX && door.Y == tY) {
-											tile = new TileState(TileTypes.Floor);
+											tile = new TileState(TileType.Floor);
 											break;
 										}
 									}
@@ -69,11 +68,11 @@ namespace LudumDare.Client.Generator {
 										break;
 									}
 									// This is an edge
-									tile = new TileState(TileTypes.Wall);
+									tile = new TileState(TileType.Wall);
 									break;
 								}
 								// Inside building
-								tile = new TileState(TileTypes.Floor);
+								tile = new TileState(TileType.Floor);
 								break;
 							}
 						}
@@ -82,10 +81,10 @@ namespace LudumDare.Client.Generator {
 						// Not inside building
 						if (p.GetValue(new Vector3((chunkX * ChunkSize + tX) / waterScale, (chunkY * ChunkSize + tY) / waterScale, 0)) > 0.5) {
 							//Grass
-							tile = new TileState(TileTypes.Grass);
+							tile = new TileState(TileType.Grass);
 						} else {
 							//Water
-							tile = new TileState(TileTypes.Water);
+							tile = new TileState(TileType.Water);
 						}
 					}
 					tiles[tX, tY] = tile.Value;

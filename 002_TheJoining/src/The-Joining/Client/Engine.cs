@@ -137,7 +137,7 @@ namespace LudumDare.Client
 
         public static bool LocateAsset(string name)
         {
-            if (File.Exists(string.Format("{0}\\{1}\\{2}.xnb", Environment.CurrentDirectory, Content.RootDirectory, name)))
+            if (File.Exists(Path.Combine(AppContext.BaseDirectory, Content.RootDirectory, name.Replace('\\', Path.DirectorySeparatorChar) + ".xnb")))
             {
                 return true;
             }
@@ -166,7 +166,7 @@ namespace LudumDare.Client
 
             if (LocateAsset(infoPath + " bold"))
             {
-                bold = new TextureFont(Content.Load<TextureFontInfo>(infoPath + " Bold"), Content.Load<Texture2D>(texturePath + " Bold"));
+                bold = new TextureFont(Content.Load<TextureFontInfo>(infoPath + " bold"), Content.Load<Texture2D>(texturePath + " bold"));
             }
 
             if (LocateAsset(infoPath + " italic"))
