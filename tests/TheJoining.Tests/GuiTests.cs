@@ -75,12 +75,14 @@ namespace TheJoining.Tests
         [InlineData(WidgetMoveStyle.RECTANGLEY)]
         public void MoveToReachesItsTarget(WidgetMoveStyle style)
         {
-            var widget = new Widget(0, 0, 10, 10);
+            var widget = new Widget("moving", 0, 0, 10, 10, new Padding(3)) { Serializable = true, SaveSizeAndPosition = true };
 
             widget.MoveTo(120, 45, style);
             Run(widget, 10);
 
             Assert.Equal(new Point(120, 45), widget.Position);
+            XElement client = widget.ToXml().Element("WidgetElements").Element("clientArea");
+            Assert.Equal((123, 48), ((int)client.Attribute("x"), (int)client.Attribute("y")));
         }
 
         [Fact]

@@ -60,8 +60,10 @@ namespace TheJoining.Tests
 
             Assert.Equal(new[] { 2 }, font.WordWrap("aa\nbb", 0).NewLines);
 
-            // 35 wide holds three glyphs a line: "abc", "def", "gh".
-            Assert.Equal(new[] { 3, 6 }, font.WordWrap("abcdefgh", 35).NewLines);
+            // 35 wide holds three glyphs a line: "abc", "def", "gh"; the widest is 30.
+            WordWrapInfo longWord = font.WordWrap("abcdefgh", 35);
+            Assert.Equal(new[] { 3, 6 }, longWord.NewLines);
+            Assert.Equal(30, longWord.Width);
         }
     }
 

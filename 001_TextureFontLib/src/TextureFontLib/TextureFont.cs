@@ -96,6 +96,7 @@ namespace TextureFontLib
                         var ppos = pos;
                         foreach (var ch in word)
                         {
+                            maxLenght = Math.Max(maxLenght, width);
                             if (ch == '\n')
                             {
                                 newLines.Add(ppos);

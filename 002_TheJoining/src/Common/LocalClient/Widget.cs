@@ -627,8 +627,7 @@ namespace LudumDare.Client
             if (distanceToTarget < 0.01)
             {
                 moving = false;
-                this.windowArea.X = x;
-                this.windowArea.Y = y;
+                SetPosition(x, y);
                 return;
             }
 
@@ -666,8 +665,7 @@ namespace LudumDare.Client
             if (Math.Abs(Math.Round(moved)) >= Math.Abs(Math.Round(distanceToTarget)))
             {
                 moving = false;
-                this.windowArea.X = (int)Math.Round(moveTarget.X);
-                this.windowArea.Y = (int)Math.Round(moveTarget.Y);
+                SetPosition((int)Math.Round(moveTarget.X), (int)Math.Round(moveTarget.Y));
             }
         }
 
@@ -712,8 +710,7 @@ namespace LudumDare.Client
 
             }
 
-            windowArea.X = (int)Math.Round(movePosition.X);
-            windowArea.Y = (int)Math.Round(movePosition.Y);
+            SetPosition((int)Math.Round(movePosition.X), (int)Math.Round(movePosition.Y));
 
             return distanceCovered;
         }
@@ -738,7 +735,7 @@ namespace LudumDare.Client
 
                 if (Math.Abs(Math.Round(returnDistanceCovered)) >= Math.Abs(rectangleTarget1.Y - rectangleOriginalLocation.Y))
                 {
-                    this.windowArea.Y = (int)Math.Round(rectangleTarget1.Y);
+                    SetY((int)Math.Round(rectangleTarget1.Y));
                 }
             }
             else
@@ -757,7 +754,7 @@ namespace LudumDare.Client
 
                 if (Math.Abs(Math.Round(returnDistanceCovered)) >= Math.Abs(rectangleTarget1.X - rectangleOriginalLocation.X))
                 {
-                    this.windowArea.X = (int)Math.Round(rectangleTarget1.X);
+                    SetX((int)Math.Round(rectangleTarget1.X));
                 }
             }
             
