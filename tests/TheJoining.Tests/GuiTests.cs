@@ -86,6 +86,24 @@ namespace TheJoining.Tests
         }
 
         [Fact]
+        public void AHiddenWidgetsGrandchildGetsNoMouseEvents()
+        {
+            var panel = new Widget(0, 0, 100, 100);
+            var inner = new Widget(0, 0, 100, 100);
+            var button = new Widget(10, 10, 20, 20);
+            bool over = false;
+            button.OnMouseOver += (source, x, y) => over = true;
+            panel.AddChild(inner);
+            inner.AddChild(button);
+            panel.SetVisible(false);
+            Engine.Cursor = new Point(15, 15);
+
+            Run(panel, 0.1);
+
+            Assert.False(over);
+        }
+
+        [Fact]
         public void HideFadesTheOpacityToZero()
         {
             var widget = new Widget(0, 0, 10, 10);
@@ -125,6 +143,24 @@ namespace TheJoining.Tests
 
             label.Text = "Hello world";
             Assert.Equal(font.CalcWidth("Hello world", size, false, false) + 10, label.Width);
+        }
+
+        [Fact]
+        public void ChangingTheTabSettingsReprocessesTheText()
+        {
+            var label = new Label("a\tb", Helpers.FontName, 0, 0);
+            int width = label.Width;
+
+            label.TabSize = 2;
+            Assert.Equal("a  b", label.Text);
+            Assert.True(label.Width < width);
+
+            label.IgnoreTab = true;
+            Assert.Equal("ab", label.Text);
+
+            label.Text = "c\td";
+            label.IgnoreTab = false;
+            Assert.Equal("c  d", label.Text);
         }
     }
 }

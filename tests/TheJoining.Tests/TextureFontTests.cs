@@ -81,5 +81,16 @@ namespace TheJoining.Tests
 
             Assert.InRange(first, 1, later - 1);
         }
+
+        [Fact]
+        public void DrawingAStringWithASpeedButNoTimeDrawsItWhole()
+        {
+            TextureFont font = Engine.DefaultFont.Regular;
+
+            int whole = Helpers.DrawnWidth(Helpers.Render(200, 30, batch => font.DrawString(batch, "MMMM", 0, 0, Color.White)), 200);
+            int untimed = Helpers.DrawnWidth(Helpers.Render(200, 30, batch => font.DrawString(batch, "MMMM", 0, 0, Color.White, speed: 10)), 200);
+
+            Assert.Equal(whole, untimed);
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace TextureFontLib
 
         public void Draw(SpriteBatch batch)
         {
+            textPos = Text.Length;
             Draw(batch, TimeSpan.Zero);
         }
 
@@ -52,7 +53,7 @@ namespace TextureFontLib
                 return;
             }
 
-            if (Speed > 0 && gameTime == TimeSpan.Zero)
+            if (Speed > 0 && textPos < Text.Length && gameTime == TimeSpan.Zero)
             {
                 gameTime = totalGameTime;
                 return;

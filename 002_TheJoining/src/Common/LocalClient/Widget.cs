@@ -239,7 +239,7 @@ namespace LudumDare.Client
             {
                 if (children.Count > i)
                 {
-                    children[i].UpdateAll(currentTime, x + this.clientArea.X, y + this.clientArea.Y, ref handleMouse, visible);
+                    children[i].UpdateAll(currentTime, x + this.clientArea.X, y + this.clientArea.Y, ref handleMouse, visible && parentVisible);
                 }
             }
 

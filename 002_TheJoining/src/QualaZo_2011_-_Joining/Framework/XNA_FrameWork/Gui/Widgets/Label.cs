@@ -147,6 +147,7 @@ namespace LudumDare.Client {
 		public string Text {
 			get { return text; }
 			set {
+				baseText = value;
 				SetText(value);
 			}
 		}
@@ -203,7 +204,7 @@ namespace LudumDare.Client {
 					return;
 				}
 				this.ignoreTab = value;
-				this.ProcessText(text);
+				SetText(this.ProcessText(baseText));
 			}
 		}
 		public int TabSize {
@@ -215,7 +216,7 @@ namespace LudumDare.Client {
 					return;
 				}
 				tabSize = value;
-				this.ProcessText(text);
+				SetText(this.ProcessText(baseText));
 			}
 		}
 		public bool AutoSize {
