@@ -90,8 +90,8 @@ namespace LudumDare.Client
 
     public class PingParticle : Particle
     {
-        public PingParticle(int screenX, int screenY, SourceTexture texture, TimeSpan now)
-            : base(screenX, screenY, texture, now)
+        public PingParticle(int worldX, int worldY, SourceTexture texture, TimeSpan now)
+            : base(worldX, worldY, texture, now)
         {
         }
 
@@ -116,8 +116,8 @@ namespace LudumDare.Client
         int FStartOffY;
         float FSineOffset;
 
-        public HeartParticle(int screenX, int screenY, int offX, int offY, SourceTexture texture, TimeSpan now)
-            : base(screenX, screenY, texture, now)
+        public HeartParticle(int worldX, int worldY, int offX, int offY, SourceTexture texture, TimeSpan now)
+            : base(worldX, worldY, texture, now)
         {
             FStartOffX = offX;
             FStartOffY = offY;
@@ -154,8 +154,8 @@ namespace LudumDare.Client
         int FStartOffY;
         float FSineOffset;
 
-        public GhostParticle(int screenX, int screenY, int offX, int offY, SourceTexture texture, TimeSpan now)
-            : base(screenX, screenY, texture, now)
+        public GhostParticle(int worldX, int worldY, int offX, int offY, SourceTexture texture, TimeSpan now)
+            : base(worldX, worldY, texture, now)
         {
             FStartOffX = offX;
             FStartOffY = offY;
@@ -193,8 +193,8 @@ namespace LudumDare.Client
         float FSineOffset;
         Vector2 FHeading;
 
-        public ExplosionParticle(int screenX, int screenY, int offX, int offY, SourceTexture texture, TimeSpan now)
-            : base(screenX, screenY, texture, now)
+        public ExplosionParticle(int worldX, int worldY, int offX, int offY, SourceTexture texture, TimeSpan now)
+            : base(worldX, worldY, texture, now)
         {
             FStartOffX = offX;
             FStartOffY = offY;
@@ -238,8 +238,8 @@ namespace LudumDare.Client
         float FSineOffset;
         Vector2 FHeading;
 
-        public BulletParticle(int screenX, int screenY, int offX, int offY, System.Random rnd, SourceTexture texture, TimeSpan now)
-            : base(screenX, screenY, texture, now)
+        public BulletParticle(int worldX, int worldY, int offX, int offY, System.Random rnd, SourceTexture texture, TimeSpan now)
+            : base(worldX, worldY, texture, now)
         {
             FStartOffX = offX;
             FStartOffY = offY;

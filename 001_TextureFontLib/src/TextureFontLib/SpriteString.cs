@@ -75,32 +75,32 @@ namespace TextureFontLib
 
             var line = 0;
             var x = X - Font.HSpace * Scale;
-            var xtemp = x;
+            var charX = x;
             var y = Y - Font.VSpace * Scale;
             var newLines = WordWrap.Width > 0 && WordWrap.NewLines.Count > 0;
 
             for (var i = 0; i <= textPos && i < Text.Length; i++)
             {
-                Glyph? nc;
+                Glyph? nextGlyph;
                 var c = Text[i];
 
                 if (c == '\n' || c == '\r')
                 {
-                    nc = null;
+                    nextGlyph = null;
                 }
                 else if (Font.Glyphs.ContainsKey(c))
                 {
-                    nc = Font.Glyphs[c];
+                    nextGlyph = Font.Glyphs[c];
                 }
                 else
                 {
-                    nc = Font.Glyphs['?'];
+                    nextGlyph = Font.Glyphs['?'];
                 }
 
                 if (newLines && WordWrap.NewLines[line] == i)
                 {
                     y += Font.LineSize * Scale;
-                    xtemp = x;
+                    charX = x;
                     line++;
 
                     if (line >= WordWrap.NewLines.Count)
@@ -109,12 +109,12 @@ namespace TextureFontLib
                     }
                 }
 
-                if (nc.HasValue)
+                if (nextGlyph.HasValue)
                 {
-                    var cadv = nc.Value;
-                    batch.Draw(Font.Texture, new Vector2(xtemp, y), new Rectangle(cadv.X, cadv.Y, cadv.Width, cadv.Height), Color, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
+                    var glyph = nextGlyph.Value;
+                    batch.Draw(Font.Texture, new Vector2(charX, y), new Rectangle(glyph.X, glyph.Y, glyph.Width, glyph.Height), Color, 0f, Vector2.Zero, Scale, SpriteEffects.None, 0f);
 
-                    xtemp += cadv.Advance * Scale;
+                    charX += glyph.Advance * Scale;
                 }
             }
 

@@ -67,7 +67,7 @@ namespace TextureFontLib
             var height = LineSize;
             int wordSize;
             int width = 0;
-            int maxLenght = 0;
+            int maxLineWidth = 0;
             int pos = 0;
             bool newLine;
 
@@ -93,47 +93,47 @@ namespace TextureFontLib
                     }
                     else
                     {
-                        var ppos = pos;
+                        var charPos = pos;
                         foreach (var ch in word)
                         {
-                            maxLenght = Math.Max(maxLenght, width);
+                            maxLineWidth = Math.Max(maxLineWidth, width);
                             if (ch == '\n')
                             {
-                                newLines.Add(ppos);
+                                newLines.Add(charPos);
                                 height += LineSize;
                                 width = 0;
 
-                                ppos++;
+                                charPos++;
                                 continue;
                             }
                             else if (ch == '\r')
                             {
-                                ppos++;
+                                charPos++;
                                 continue;
                             }
 
-                            Glyph ncr;
+                            Glyph glyph;
                             if (Glyphs.ContainsKey(ch))
                             {
-                                ncr = Glyphs[ch];
+                                glyph = Glyphs[ch];
                             }
                             else
                             {
-                                ncr = Glyphs['?'];
+                                glyph = Glyphs['?'];
                             }
 
-                            if ((width + ncr.Advance) >= maxWidth)
+                            if ((width + glyph.Advance) >= maxWidth)
                             {
-                                newLines.Add(ppos);
+                                newLines.Add(charPos);
                                 height += LineSize;
-                                width = ncr.Advance;
+                                width = glyph.Advance;
                             }
                             else
                             {
-                                width += ncr.Advance;
+                                width += glyph.Advance;
                             }
 
-                            ppos++;
+                            charPos++;
                         }
                     }
                 }
@@ -143,11 +143,11 @@ namespace TextureFontLib
                 }
 
                 pos += word.Length + 1;
-                maxLenght = Math.Max(maxLenght, width);
+                maxLineWidth = Math.Max(maxLineWidth, width);
                 width += Glyphs[' '].Advance;
             }
 
-            return new WordWrapInfo(newLines, maxLenght, height);
+            return new WordWrapInfo(newLines, maxLineWidth, height);
         }
 
         public int CalcWordSize(string word)
