@@ -41,16 +41,11 @@ namespace LudumDare.Client {
 		#region Update & Child management
 
 		public bool Update(TimeSpan currentTime) {
-			Widget delegatedParent = null;
 			MouseState currentMouseState = Microsoft.Xna.Framework.Input.Mouse.GetState();
 			bool first = true;
 
 			for (int i = children.Count - 1; i >= 0; i--) {
-				Widget w = children[i].UpdateAll(currentTime, 0, 0, ref first);
-
-				if (w != null && delegatedParent == null) {
-					delegatedParent = w;
-				}
+				children[i].UpdateAll(currentTime, 0, 0, ref first);
 			}
 			lastTime = currentTime;
 			lastMouseState = currentMouseState;
@@ -78,7 +73,7 @@ namespace LudumDare.Client {
 				return false;
 			}
 			if (widget.GuiManager == null) {
-				widget.SetGuiManager((GUI)this);
+				widget.SetGuiManager(this);
 			} else if (widget.GuiManager != this) {
 				throw new InvalidGuiManagerException(widget, this);
 			}

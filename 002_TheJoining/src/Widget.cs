@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Indigo.Framework;
 using Microsoft.Xna.Framework.Input;
 using Indigo.Framework.Xna;
-using Indigo.Framework.Xml;
 
 namespace LudumDare.Client
 {
@@ -1203,7 +1202,6 @@ namespace LudumDare.Client
                 }
             }
 
-            string.Format("Tried to add duplicate child widget '{0}' to parent '{1}'.", widget.ToString(), ToString());
             return false;
         }
 
@@ -1224,7 +1222,6 @@ namespace LudumDare.Client
                 }
             }
 
-            string.Format("Tried to remove non-existing child widget '{0}' from parent '{1}'.", widget.ToString(), ToString());
             return false;
         }
 
@@ -1249,7 +1246,7 @@ namespace LudumDare.Client
             if (!serializable)
                 return null;
 
-            XElement widget = new XElement("Widget", new XAttribute("name", name), new XAttribute("locked", (bool)locked));
+            XElement widget = new XElement("Widget", new XAttribute("name", name), new XAttribute("locked", locked));
 
             ElementsToXml(widget);
 

@@ -94,9 +94,9 @@ namespace LudumDare.Client.Generator {
 						door = 1;
 					}
 				}
-					FDoors.Add(this.AddDoor(rnd, door, section, prev));
-				}
-				if (rnd.Next(3) == 2 && FSections.Count > 1) {
+				FDoors.Add(this.AddDoor(rnd, door, section, prev));
+			}
+			if (rnd.Next(3) == 2 && FSections.Count > 1) {
 				Section section = FSections[FSections.Count - 1];
 
 				int exceptSide = -1;
@@ -189,27 +189,27 @@ namespace LudumDare.Client.Generator {
 
 				switch (side = allowed[rnd.Next(allowed.Count)]) {
 					case 0:
-						width = Math.Max(rnd.Next((int)(prev.Value.X / 2), prev.Value.X), minSize);
-						height = Math.Max(rnd.Next((int)(prev.Value.Height / 2), prev.Value.Height), minSize);
+						width = Math.Max(rnd.Next(prev.Value.X / 2, prev.Value.X), minSize);
+						height = Math.Max(rnd.Next(prev.Value.Height / 2, prev.Value.Height), minSize);
 						x = prev.Value.X - width + 1;
 						y = prev.Value.Y + rnd.Next(prev.Value.Height - height);
 						break;
 					case 1:
-						width = Math.Max(rnd.Next((int)(prev.Value.Width / 2), prev.Value.Width), minSize);
-						height = Math.Max(rnd.Next((int)(prev.Value.Y / 2), prev.Value.Y), minSize);
+						width = Math.Max(rnd.Next(prev.Value.Width / 2, prev.Value.Width), minSize);
+						height = Math.Max(rnd.Next(prev.Value.Y / 2, prev.Value.Y), minSize);
 						y = prev.Value.Y - height + 1;
 						x = prev.Value.X + rnd.Next(prev.Value.Width - width);
 						break;
 					case 2:
-						width = Math.Max(rnd.Next((int)((maxWidth - prev.Value.Right) / 2), maxWidth - prev.Value.Right), minSize);
-						height = Math.Max(rnd.Next((int)(prev.Value.Height / 2), prev.Value.Height), minSize);
+						width = Math.Max(rnd.Next((maxWidth - prev.Value.Right) / 2, maxWidth - prev.Value.Right), minSize);
+						height = Math.Max(rnd.Next(prev.Value.Height / 2, prev.Value.Height), minSize);
 						x = prev.Value.Right - 1;
 						y = prev.Value.Y + rnd.Next(prev.Value.Height - height);
 						break;
 					case 3:
 					default:
-						width = Math.Max(rnd.Next((int)(prev.Value.Width / 2),prev.Value.Width), minSize);
-						height = Math.Max(rnd.Next((int)((maxHeight - prev.Value.Bottom) / 2), maxHeight - prev.Value.Bottom), minSize);
+						width = Math.Max(rnd.Next(prev.Value.Width / 2,prev.Value.Width), minSize);
+						height = Math.Max(rnd.Next((maxHeight - prev.Value.Bottom) / 2, maxHeight - prev.Value.Bottom), minSize);
 						y = prev.Value.Bottom - 1;
 						x = prev.Value.X + rnd.Next(prev.Value.Width - width);
 						break;

@@ -11,7 +11,7 @@ namespace LudumDare.Client.Generator {
 		private int FSeed;
 
 		public WorldGenerator()
-			: this(((Random)new MersenneTwister()).Next()) {
+			: this(new MersenneTwister().Next()) {
 		}
 		int FBuildingMinSize = 11;
 		public WorldGenerator(int seed) {
@@ -33,7 +33,7 @@ namespace LudumDare.Client.Generator {
 			TileState[,] tiles = new TileState[ChunkSize, ChunkSize];
 
 			long id = GetChunkID(chunkX,chunkY);
-			Random rnd = new MersenneTwister(Indigo.Framework.Random.SeedGenerator.GetSeed(FSeed, id));
+			Random rnd = new MersenneTwister(SeedGenerator.GetSeed(FSeed, id));
 			Perlin p = new Perlin();
 			p.Seed = FSeed;
 			int buildingCount = 4;
@@ -99,9 +99,9 @@ namespace LudumDare.Client.Generator {
 		}
 
 		/// <summary>
-		/// Checkw whether the point on the current rectange's edge.
+		/// Checks whether the point is on the rectangle's edge.
 		/// </summary>
-		/// <param name="rect">Rectange</param>
+		/// <param name="rect">Rectangle</param>
 		/// <param name="x">X coordinate</param> 
 		/// <param name="y">Y coordinate</param>
 		/// <returns>True/False</returns>
