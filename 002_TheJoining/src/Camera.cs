@@ -83,10 +83,9 @@ namespace LudumDare.Client
 
             long screenCoord = tileX * Engine.TileSize + yFactor;
             
-            long normX = screenCoord;
-            long normY = totalWidth * totalHeight;
+            long screenArea = totalWidth * totalHeight;
 
-            return MathHelper.Clamp((float)normX / normY, 0.0f, 1.0f);
+            return MathHelper.Clamp((float)screenCoord / screenArea, 0.0f, 1.0f);
         }
 
         public void UpdateFromView(IWorldView view)
